@@ -30,9 +30,9 @@ namespace TForm
 		internal static extern unsafe uint waveOutSetVolume(HWAVEOUT__* p0, uint p1);
 
 		/// <summary>
-		/// No DllImport is attached, so this binds to native code linked into the same assembly
-		/// rather than to a system DLL.
+		/// ct and @new allocate with the C runtime's malloc, and delete releases with its free.
 		/// </summary>
+		[DllImport("msvcrt.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
 		internal static extern unsafe void* ct(uint p0);
@@ -47,6 +47,7 @@ namespace TForm
 		[SuppressUnmanagedCodeSecurity]
 		internal static extern unsafe uint waveOutReset(HWAVEOUT__* p0);
 
+		[DllImport("msvcrt.dll", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl)]
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
 		internal static extern unsafe void delete(void* p0);
@@ -60,6 +61,7 @@ namespace TForm
 		[SuppressUnmanagedCodeSecurity]
 		internal static extern unsafe uint waveOutOpen(HWAVEOUT__** p0, uint p1, tWAVEFORMATEX* p2, uint p3, uint p4, uint p5);
 
+		[DllImport("msvcrt.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
 		internal static extern unsafe void* @new(uint p0);

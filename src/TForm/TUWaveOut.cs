@@ -26,6 +26,33 @@ namespace TForm
             {
             }
 
+            /// <summary>
+            /// hwnd receives M_WOM_DONE when it is not zero.
+            /// </summary>
+            public unsafe TUWaveOut(IntPtr hwnd)
+            {
+                mpHWaveOut = (HWAVEOUT__**)Module1.@new((uint)sizeof(HWAVEOUT__*));
+                Module1.memset(mpHWaveOut, 0, (uint)sizeof(HWAVEOUT__*));
+                tWAVEFORMATEX format = new tWAVEFORMATEX();
+                format.wFormatTag = 1;// WAVE_FORMAT_PCM
+                format.nChannels = 1;
+                format.nSamplesPerSec = (uint)SAMPLE_SEC;
+                format.wBitsPerSample = (ushort)BIT_SAMPLE;
+                format.nBlockAlign = (ushort)(BIT_SAMPLE / 8);
+                format.nAvgBytesPerSec = (uint)(SAMPLE_SEC * format.nBlockAlign);
+                // WAVE_MAPPER, and CALLBACK_WINDOW or CALLBACK_NULL.
+                Module1.waveOutOpen(mpHWaveOut, 0xffffffff, &format, (uint)hwnd, 0, (hwnd == IntPtr.Zero) ? 0u : 0x10000u);
+                mpWaveHdr = new wavehdr_tag*[2];
+                mDataPtr = new IntPtr[2];
+                mDataLen = new int[2];
+                for (int i = 0; i < 2; i++)
+                {
+                    mpWaveHdr[i] = (wavehdr_tag*)Module1.@new((uint)sizeof(wavehdr_tag));
+                    Module1.memset(mpWaveHdr[i], 0, (uint)sizeof(wavehdr_tag));
+                }
+                mDBIdx = -1;
+            }
+
             public static byte[] CreateSquare(float f, int ms, short volume)
             {
                 byte[] array = null;
@@ -56,6 +83,25 @@ namespace TForm
                     return true;
                 }
                 return getFlagDone(mDBIdx);
+            }
+
+            public unsafe bool getFlagDone(int idx)
+            {
+                // A slot that has never played has no data and counts as done. 1 is WHDR_DONE.
+                return (mDataPtr[idx] == IntPtr.Zero) || ((mpWaveHdr[idx]->dwFlags & 1) != 0);
+            }
+
+            public unsafe uint play(int idx, IntPtr data, uint length)
+            {
+                wavehdr_tag* hdr = mpWaveHdr[idx];
+                Module1.waveOutUnprepareHeader(*mpHWaveOut, hdr, (uint)sizeof(wavehdr_tag));
+                hdr->lpData = (sbyte*)data;
+                hdr->dwBufferLength = length;
+                hdr->dwFlags = 0;
+                Module1.waveOutPrepareHeader(*mpHWaveOut, hdr, (uint)sizeof(wavehdr_tag));
+                uint result = Module1.waveOutWrite(*mpHWaveOut, hdr, (uint)sizeof(wavehdr_tag));
+                GC.KeepAlive(this);
+                return result;
             }
 
             public unsafe uint play(int idx, byte[] buf, uint offset, uint length)
