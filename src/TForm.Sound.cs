@@ -1,5 +1,7 @@
 using System;
 
+namespace TForm
+{
 public partial class TForm
 {
 	protected static byte PSG_MC_T = 0xfe;
@@ -52,6 +54,41 @@ public partial class TForm
 
 	protected static void PSG_stop()
 	{
+		PSG_mIdx[0] = -1;
+		PSG_mIdx[1] = -1;
+		PSG_mIdx[2] = -1;
+		PSG_playOntei(0xff);
+	}
+
+	unsafe protected static void PSG_tickT(int t)
+	{
+		// A score is pairs of a note byte (for PSG_playOntei) and a length byte in PSG_mTempo
+		// ticks. PSG_MC_T in a note's place ends the track, which starts over while PSG_mRepeat
+		// is set; PSG_MC_T2 ends it for good.
+		if (PSG_mIdx[t] < 0)
+		{
+			return;
+		}
+		if (PSG_mLen[t] <= 0)
+		{
+			byte key = PSG_mSC[t][PSG_mIdx[t]];
+			if (key == PSG_MC_T && PSG_mRepeat)
+			{
+				PSG_mIdx[t] = 0;
+				key = PSG_mSC[t][0];
+			}
+			if (key == PSG_MC_T || key == PSG_MC_T2)
+			{
+				PSG_mIdx[t] = -1;
+				return;
+			}
+			PSG_mKey[t] = key;
+			PSG_mLen[t] = PSG_mSC[t][PSG_mIdx[t] + 1] * PSG_mTempo;
+			PSG_mIdx[t] += 2;
+		}
+		// Each buffer lasts about two frames, so the note is played again on every tick of the track.
+		--PSG_mLen[t];
+		PSG_playOntei((byte)PSG_mKey[t]);
 	}
 
 	protected static void PSG_tick()
@@ -64,4 +101,5 @@ public partial class TForm
 		}
 		PSG_mTrack = 1 - PSG_mTrack;
 	}
+}
 }
