@@ -1,5 +1,7 @@
 using System;
 
+namespace TForm
+{
 public partial class TForm
 {
 	unsafe protected void STD_memset(void* buf, byte val, ushort size)
@@ -16,4 +18,5 @@ public partial class TForm
 			buf[i] = val;
 		}
 	}
+}
 }

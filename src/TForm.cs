@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
+namespace TForm
+{
 public partial class TForm : Form
 {
 	public static int FPS = 60;// 画面更新頻度
@@ -386,4 +388,5 @@ public partial class TForm : Form
 		{
 		}
 	}
+}
 }
