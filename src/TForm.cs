@@ -293,6 +293,7 @@ public partial class TForm : Form
 		Color fc, bc;
 		bc = Color.FromArgb(0, 0, 0);
 		fc = Color.FromArgb(255, 255, 255);
+		g.FillRectangle(new SolidBrush(bc), (i % 32) * sTSize, (i / 32) * sTSize, sTSize, sTSize);
 		DrawChar(g, ANK[mRTVRAM[i]], mFont, (i % 32) * sTSize, (i / 32) * sTSize, fc, bc);
 	}
 

@@ -126,5 +126,18 @@ namespace TForm.Tests
 			STD_memset(ints, 5, 2);
 			Assert.Equal(new int[] { 5, 5, 0 }, ints);
 		}
+
+		[Fact]
+		public void DrawTVRAMClearsTheCell()
+		{
+			using (Bitmap bmp = new Bitmap(sTSize, sTSize))
+			using (Graphics g = Graphics.FromImage(bmp))
+			{
+				g.Clear(Color.Red);
+				drawTVRAM(g, 0);
+				Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(1, 1).ToArgb());
+				Assert.Equal(Color.Black.ToArgb(), bmp.GetPixel(sTSize - 1, sTSize - 1).ToArgb());
+			}
+		}
 	}
 }
