@@ -62,9 +62,9 @@ public partial class TForm
 
 	unsafe protected static void PSG_tickT(int t)
 	{
-		// A score is pairs of a note byte (for PSG_playOntei) and a length byte in PSG_mTempo
-		// ticks. PSG_MC_T in a note's place ends the track, which starts over while PSG_mRepeat
-		// is set; PSG_MC_T2 ends it for good.
+		// A score is pairs of a note byte (for PSG_playOntei) and a length byte, in units of
+		// PSG_mTempo ticks. PSG_MC_T in a note's place ends the track, which starts over while
+		// PSG_mRepeat is set; PSG_MC_T2 ends it for good.
 		if (PSG_mIdx[t] < 0)
 		{
 			return;
