@@ -240,7 +240,10 @@ public partial class TForm : Form
 		Color bc;
 
 		bc = Color.FromArgb(0x33, 0x33, 0x33);
-		g.FillRectangle(new SolidBrush(bc), 0, 0, ClientSize.Width, ClientSize.Height);
+		using (SolidBrush brush = new SolidBrush(bc))
+		{
+			g.FillRectangle(brush, 0, 0, ClientSize.Width, ClientSize.Height);
+		}
 		int i;
 		for (i = 0; i < 768; ++i)
 		{
@@ -277,6 +280,7 @@ public partial class TForm : Form
 			// Cell size is the largest whole size that fits both axes: 800x600 gives 25. The guard
 			// keeps it above 0.
 			sTSize = Math.Min(ClientSize.Width / 32, ClientSize.Height / 24);
+			mFont?.Dispose();
 			mFont = new Font("MS Gothic", sTSize, FontStyle.Regular, GraphicsUnit.Pixel);
 			this.Invalidate();
 		}
@@ -293,7 +297,10 @@ public partial class TForm : Form
 		Color fc, bc;
 		bc = Color.FromArgb(0, 0, 0);
 		fc = Color.FromArgb(255, 255, 255);
-		g.FillRectangle(new SolidBrush(bc), (i % 32) * sTSize, (i / 32) * sTSize, sTSize, sTSize);
+		using (SolidBrush brush = new SolidBrush(bc))
+		{
+			g.FillRectangle(brush, (i % 32) * sTSize, (i / 32) * sTSize, sTSize, sTSize);
+		}
 		DrawChar(g, ANK[mRTVRAM[i]], mFont, (i % 32) * sTSize, (i / 32) * sTSize, fc, bc);
 	}
 
