@@ -13,7 +13,7 @@ namespace TForm
 		[DllImport("winmm.dll", EntryPoint = "waveOutWrite", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe uint waveOutWrite(HWAVEOUT__* p0, wavehdr_tag* p1, uint p2);
+		internal static extern unsafe uint waveOutWrite(HWAVEOUT__* hwo, wavehdr_tag* pwh, uint cbwh);
 
 		/// <summary>
 		/// The C runtime uses the cdecl convention, unlike the winmm and kernel32 entry points,
@@ -22,35 +22,35 @@ namespace TForm
 		[DllImport("msvcrt.dll", EntryPoint = "memset", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe void* memset(void* p0, int p1, uint p2);
+		internal static extern unsafe void* memset(void* dest, int c, uint count);
 
 		[DllImport("winmm.dll", EntryPoint = "waveOutSetVolume", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe uint waveOutSetVolume(HWAVEOUT__* p0, uint p1);
+		internal static extern unsafe uint waveOutSetVolume(HWAVEOUT__* hwo, uint dwVolume);
 
 		/// <summary>
-		/// ct and @new allocate with the C runtime's malloc, and delete releases with its free.
+		/// Memory from malloc is released with free.
 		/// </summary>
 		[DllImport("msvcrt.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe void* ct(uint p0);
+		internal static extern unsafe void* malloc(uint size);
 
 		[DllImport("winmm.dll", EntryPoint = "waveOutUnprepareHeader", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe uint waveOutUnprepareHeader(HWAVEOUT__* p0, wavehdr_tag* p1, uint p2);
+		internal static extern unsafe uint waveOutUnprepareHeader(HWAVEOUT__* hwo, wavehdr_tag* pwh, uint cbwh);
 
 		[DllImport("winmm.dll", EntryPoint = "waveOutReset", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe uint waveOutReset(HWAVEOUT__* p0);
+		internal static extern unsafe uint waveOutReset(HWAVEOUT__* hwo);
 
 		[DllImport("msvcrt.dll", EntryPoint = "free", CallingConvention = CallingConvention.Cdecl)]
 		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe void delete(void* p0);
+		internal static extern unsafe void free(void* memblock);
 
 		/// <summary>
 		/// The first argument receives the opened device handle, so it needs a pointer to the
@@ -59,12 +59,7 @@ namespace TForm
 		[DllImport("winmm.dll", EntryPoint = "waveOutOpen", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe uint waveOutOpen(HWAVEOUT__** p0, uint p1, tWAVEFORMATEX* p2, uint p3, uint p4, uint p5);
-
-		[DllImport("msvcrt.dll", EntryPoint = "malloc", CallingConvention = CallingConvention.Cdecl)]
-		[MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
-		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe void* @new(uint p0);
+		internal static extern unsafe uint waveOutOpen(HWAVEOUT__** phwo, uint uDeviceID, tWAVEFORMATEX* pwfx, uint dwCallback, uint dwInstance, uint fdwOpen);
 
 		/// <summary>
 		/// A header must be prepared before it is passed to waveOutWrite and unprepared before its
@@ -73,7 +68,7 @@ namespace TForm
 		[DllImport("winmm.dll", EntryPoint = "waveOutPrepareHeader", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern unsafe uint waveOutPrepareHeader(HWAVEOUT__* p0, wavehdr_tag* p1, uint p2);
+		internal static extern unsafe uint waveOutPrepareHeader(HWAVEOUT__* hwo, wavehdr_tag* pwh, uint cbwh);
 
 		/// <summary>
 		/// The argument is in milliseconds.
@@ -81,6 +76,6 @@ namespace TForm
 		[DllImport("kernel32.dll", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
 		[MethodImpl(MethodImplOptions.Unmanaged)]
 		[SuppressUnmanagedCodeSecurity]
-		internal static extern void Sleep(uint p0);
+		internal static extern void Sleep(uint dwMilliseconds);
 	}
 }

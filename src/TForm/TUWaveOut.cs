@@ -31,7 +31,7 @@ namespace TForm
             /// </summary>
             public unsafe TUWaveOut(IntPtr hwnd)
             {
-                mpHWaveOut = (HWAVEOUT__**)Module1.@new((uint)sizeof(HWAVEOUT__*));
+                mpHWaveOut = (HWAVEOUT__**)Module1.malloc((uint)sizeof(HWAVEOUT__*));
                 Module1.memset(mpHWaveOut, 0, (uint)sizeof(HWAVEOUT__*));
                 tWAVEFORMATEX format = new tWAVEFORMATEX();
                 format.wFormatTag = 1;// WAVE_FORMAT_PCM
@@ -47,7 +47,7 @@ namespace TForm
                 mDataLen = new int[2];
                 for (int i = 0; i < 2; i++)
                 {
-                    mpWaveHdr[i] = (wavehdr_tag*)Module1.@new((uint)sizeof(wavehdr_tag));
+                    mpWaveHdr[i] = (wavehdr_tag*)Module1.malloc((uint)sizeof(wavehdr_tag));
                     Module1.memset(mpWaveHdr[i], 0, (uint)sizeof(wavehdr_tag));
                 }
                 mDBIdx = -1;
@@ -112,9 +112,9 @@ namespace TForm
                 if (mDataPtr[idx] != IntPtr.Zero)
                 {
                     // Free the slot's previous data before the new buffer takes its place.
-                    Module1.delete(mDataPtr[idx].ToPointer());
+                    Module1.free(mDataPtr[idx].ToPointer());
                 }
-                IntPtr pv = (IntPtr)Module1.ct(length);
+                IntPtr pv = (IntPtr)Module1.malloc(length);
                 mDataPtr[idx] = pv;
                 mDataLen[idx] = ((int)length);
                 Marshal.Copy(buf, (int)offset, mDataPtr[idx], ((int)length));
