@@ -156,30 +156,30 @@ public partial class TForm : Form
 		// Each key entry is 0 or 1, so every shift sets one bit: four keys for each direction bit,
 		// and three or four for each button bit.
 		STD_mMatrix = 0;
-		STD_mMatrix |= STD_mKey[0x68];
-		STD_mMatrix |= STD_mKey[0x26];
-		STD_mMatrix |= STD_mKey[0x57];
-		STD_mMatrix |= STD_mKey[0x55];
-		STD_mMatrix |= STD_mKey[0x4b];
-		STD_mMatrix |= (byte)(STD_mKey[0x66] << 1);
-		STD_mMatrix |= (byte)(STD_mKey[0x27] << 1);
-		STD_mMatrix |= (byte)(STD_mKey[0x44] << 1);
-		STD_mMatrix |= (byte)(STD_mKey[0x4c] << 1);
-		STD_mMatrix |= (byte)(STD_mKey[0x62] << 2);
-		STD_mMatrix |= (byte)(STD_mKey[0x28] << 2);
-		STD_mMatrix |= (byte)(STD_mKey[0x53] << 2);
-		STD_mMatrix |= (byte)(STD_mKey[0x4a] << 2);
-		STD_mMatrix |= (byte)(STD_mKey[0x64] << 3);
-		STD_mMatrix |= (byte)(STD_mKey[0x25] << 3);
-		STD_mMatrix |= (byte)(STD_mKey[0x41] << 3);
-		STD_mMatrix |= (byte)(STD_mKey[0x48] << 3);
-		STD_mMatrix |= (byte)(STD_mKey[0x0d] << 4);
-		STD_mMatrix |= (byte)(STD_mKey[0x20] << 4);
-		STD_mMatrix |= (byte)(STD_mKey[0x5a] << 4);
-		STD_mMatrix |= (byte)(STD_mKey[0x60] << 5);
-		STD_mMatrix |= (byte)(STD_mKey[0x1b] << 5);
-		STD_mMatrix |= (byte)(STD_mKey[0xdd] << 5);
-		STD_mMatrix |= (byte)(STD_mKey[0x58] << 5);
+		STD_mMatrix |= STD_mKey[(int)Keys.NumPad8];
+		STD_mMatrix |= STD_mKey[(int)Keys.Up];
+		STD_mMatrix |= STD_mKey[(int)Keys.W];
+		STD_mMatrix |= STD_mKey[(int)Keys.U];
+		STD_mMatrix |= STD_mKey[(int)Keys.K];
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.NumPad6] << STICK_RIGHT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Right] << STICK_RIGHT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.D] << STICK_RIGHT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.L] << STICK_RIGHT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.NumPad2] << STICK_DOWN);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Down] << STICK_DOWN);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.S] << STICK_DOWN);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.J] << STICK_DOWN);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.NumPad4] << STICK_LEFT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Left] << STICK_LEFT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.A] << STICK_LEFT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.H] << STICK_LEFT);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Enter] << STICK_A);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Space] << STICK_A);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Z] << STICK_A);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.NumPad0] << STICK_B);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.Escape] << STICK_B);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.OemCloseBrackets] << STICK_B);
+		STD_mMatrix |= (byte)(STD_mKey[(int)Keys.X] << STICK_B);
 	}
 
 	//
@@ -226,7 +226,7 @@ public partial class TForm : Form
 	{
 		// OnPaint fills the whole client area itself, so background erasing is turned off.
 		this.SetStyle(ControlStyles.Opaque, true);
-		ClientSize = new Size(sTSize * 32, sTSize * 24);
+		ClientSize = new Size(sTSize * WIDTH, sTSize * HEIGHT);
 	}
 
 	//
@@ -245,7 +245,7 @@ public partial class TForm : Form
 			g.FillRectangle(brush, 0, 0, ClientSize.Width, ClientSize.Height);
 		}
 		int i;
-		for (i = 0; i < 768; ++i)
+		for (i = 0; i < HEIGHT * WIDTH; ++i)
 		{
 			drawTVRAM(g, i);
 		}
@@ -275,11 +275,11 @@ public partial class TForm : Form
 
 	protected override void OnSizeChanged(EventArgs e)
 	{
-		if (ClientSize.Width >= 32 && ClientSize.Height >= 24)
+		if (ClientSize.Width >= WIDTH && ClientSize.Height >= HEIGHT)
 		{
 			// Cell size is the largest whole size that fits both axes: 800x600 gives 25. The guard
 			// keeps it above 0.
-			sTSize = Math.Min(ClientSize.Width / 32, ClientSize.Height / 24);
+			sTSize = Math.Min(ClientSize.Width / WIDTH, ClientSize.Height / HEIGHT);
 			mFont?.Dispose();
 			mFont = new Font("MS Gothic", sTSize, FontStyle.Regular, GraphicsUnit.Pixel);
 			this.Invalidate();
@@ -299,9 +299,9 @@ public partial class TForm : Form
 		fc = Color.FromArgb(255, 255, 255);
 		using (SolidBrush brush = new SolidBrush(bc))
 		{
-			g.FillRectangle(brush, (i % 32) * sTSize, (i / 32) * sTSize, sTSize, sTSize);
+			g.FillRectangle(brush, (i % WIDTH) * sTSize, (i / WIDTH) * sTSize, sTSize, sTSize);
 		}
-		DrawChar(g, ANK[mRTVRAM[i]], mFont, (i % 32) * sTSize, (i / 32) * sTSize, fc, bc);
+		DrawChar(g, ANK[mRTVRAM[i]], mFont, (i % WIDTH) * sTSize, (i / WIDTH) * sTSize, fc, bc);
 	}
 
 	//
@@ -333,7 +333,7 @@ public partial class TForm : Form
 		}
 		STD_scanMatrix();
 		// Bit i of the matrix drives stick i, so the bit order must follow STICK_UP to STICK_B.
-		for (int i = 0; i < 6; ++i)
+		for (int i = 0; i < STICK_MAX; ++i)
 		{
 			if ((STD_mMatrix & (1 << i)) != 0)
 			{
@@ -366,26 +366,26 @@ public partial class TForm : Form
 
 	protected  void onTimer(object sender, EventArgs e)
 	{
-		// Frames are due every 1000/60 ms from the start tick, so frame 3 is due after 50 ms. At
+		// Frames are due every 1000/FPS ms from the start tick, so frame 3 is due after 50 ms. At
 		// most two frames run per timer event. Any further backlog is skipped by advancing mCount
 		// without running frames.
 		int elapsed = Environment.TickCount - mTickCount;
-		if (elapsed > mCount * 1000 / 60)
+		if (elapsed > mCount * 1000 / FPS)
 		{
 			next();
 		}
-		if (elapsed > mCount * 1000 / 60)
+		if (elapsed > mCount * 1000 / FPS)
 		{
 			next();
 		}
-		while (elapsed >= (mCount + 1) * 1000 / 60)
+		while (elapsed >= (mCount + 1) * 1000 / FPS)
 		{
 			++mCount;
 		}
 
 		Graphics g = null;
 		g = this.CreateGraphics();
-		for (int i = 0; i < 768; ++i)
+		for (int i = 0; i < HEIGHT * WIDTH; ++i)
 		{
 			if (mRTVRAM[i] != mVTVRAM[i])
 			{

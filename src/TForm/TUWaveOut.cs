@@ -65,7 +65,7 @@ namespace TForm
                     // The sample position times f / 44100 counts half-periods of the tone. Even
                     // counts give -volume and odd counts give +volume. With f = 100, each level
                     // lasts 220.5 samples.
-                    int b = (((((int)((double)(float)(i << 1) * (double)f / 44100.0)) % 2) << 1) - 1) * volume;
+                    int b = (((((int)((double)(float)(i << 1) * (double)f / SAMPLE_SEC)) % 2) << 1) - 1) * volume;
                     // Samples are little-endian 16-bit: the low byte comes first, then the high
                     // byte.
                     array[i << 1] = (byte)b;
