@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using System.Runtime.InteropServices;
 
 namespace TForm
 {
@@ -50,7 +49,7 @@ public partial class TForm : Form
 		STR_drawChar((sbyte)s, tx, ty);
 	}
 
-	protected void STR_drawChar([MarshalAs(UnmanagedType.U2)] char s, int tx, int ty)
+	protected void STR_drawChar(char s, int tx, int ty)
 	{
 		STR_drawChar((sbyte)s, tx, ty);
 	}
@@ -186,7 +185,7 @@ public partial class TForm : Form
 	//  ---  TForm  ---  
 	//
 
-	public static void DrawChar(Graphics g, [MarshalAs(UnmanagedType.U2)] char c, Font font, int x, int y, Color fc, Color bc)
+	public static void DrawChar(Graphics g, char c, Font font, int x, int y, Color fc, Color bc)
 	{
 		Point p = new Point(x, y);
 		TextRenderer.DrawText(g, "" + c, font, p, fc, bc, TextFormatFlags.NoPrefix | TextFormatFlags.NoPadding);
@@ -235,8 +234,7 @@ public partial class TForm : Form
 
 	protected override void OnPaint(PaintEventArgs e)
 	{
-		Graphics g = null;
-		g = e.Graphics;
+		Graphics g = e.Graphics;
 		Color bc;
 
 		bc = Color.FromArgb(0x33, 0x33, 0x33);
@@ -366,7 +364,7 @@ public partial class TForm : Form
 
 	protected  void onTimer(object sender, EventArgs e)
 	{
-		// Frames are due every 1000/FPS ms from the start tick, so frame 3 is due after 50 ms. At
+		// Frames are due every 1000/60 ms from the start tick, so frame 3 is due after 50 ms. At
 		// most two frames run per timer event. Any further backlog is skipped by advancing mCount
 		// without running frames.
 		int elapsed = Environment.TickCount - mTickCount;
@@ -383,17 +381,15 @@ public partial class TForm : Form
 			++mCount;
 		}
 
-		Graphics g = null;
-		g = this.CreateGraphics();
-		for (int i = 0; i < HEIGHT * WIDTH; ++i)
+		using (Graphics g = this.CreateGraphics())
 		{
-			if (mRTVRAM[i] != mVTVRAM[i])
+			for (int i = 0; i < HEIGHT * WIDTH; ++i)
 			{
-				drawTVRAM(g, i);
+				if (mRTVRAM[i] != mVTVRAM[i])
+				{
+					drawTVRAM(g, i);
+				}
 			}
-		}
-		using (g)
-		{
 		}
 	}
 }
